@@ -64,8 +64,8 @@ namespace KNmUconcBD
         public void Set_Appserver(string valueA, string valueB) {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Builds a new channel without closing the previous one; Dispose only handles the
-            // current channel.
+            // Closes or aborts the previous channel before building the new one.
+            Dispose();
             com               = new ServiceWrapper<ServiceReference.IKNmUconcWCF>(valueA, valueB).Channel;
         }
         

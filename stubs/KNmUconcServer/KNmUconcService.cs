@@ -1,6 +1,6 @@
-// Stand-in for the application server's service: one instance per session. Every operation
-// prints its name and arguments and answers from them; all but ProgramLogin and
-// BuscarFechaServidor need the session to have logged in.
+// Stand-in for the application server's service: one instance per session, which prints the
+// session's end. Every operation prints its name and arguments and answers from them; all but
+// ProgramLogin and BuscarFechaServidor need the session to have logged in.
 using System;
 using System.Linq;
 using System.ServiceModel;
@@ -9,9 +9,15 @@ using KNmUconcBD.ServiceReference;
 namespace KNmUconcServer
 {
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
-    public class KNmUconcService : IKNmUconcWCF
+    public class KNmUconcService : IKNmUconcWCF, IDisposable
     {
+        private readonly string session = OperationContext.Current.SessionId;
         private bool loggedIn;
+
+        public void Dispose()
+        {
+            Console.WriteLine("Fin de sesion " + session);
+        }
 
         private static string Show(object value)
         {

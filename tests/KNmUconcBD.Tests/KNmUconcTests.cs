@@ -183,9 +183,12 @@ namespace KNmUconcBD.Tests
         }
 
         [Fact]
-        public void Dispose_ClosesTheChannel()
+        public void SetAppserverAgainAndDispose_CloseTheChannel()
         {
             var client = server.LoggedIn();
+            var session = (string)client.AS_GetProviderNames();
+            client.Set_Appserver("127.0.0.1", server.Port);
+            Assert.True(server.Received("Fin de sesion " + session));
             client.Dispose();
             Assert.Throws<COMException>(() => client.GenerarRMT(new object[] { "2026" }));
         }
