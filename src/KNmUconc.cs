@@ -31,11 +31,11 @@ namespace KNmUconcBD
         private object g_data_out;
         private string g_Txterror;
         /// <summary>
-        /// Kept with g_valueB so InicializaServer can rebuild the channel with the values the
+        /// Kept with g_port so InicializaServer can rebuild the channel with the values the
         /// caller first supplied.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
         /// <summary>
         /// Appended after the exception type name for timeouts and, in some methods, dropped
         /// connections, so the COM caller sees a fixed re-login text instead of the WCF message.
@@ -53,7 +53,7 @@ namespace KNmUconcBD
         {
             // Must run before the login: the old channel may be faulted, and the login has to go
             // through the new one.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             int res = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
             if (res == 1)
             {
@@ -61,12 +61,12 @@ namespace KNmUconcBD
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB) {
-            g_valueA = valueA;
-            g_valueB = valueB;
+        public void Set_Appserver(string host, string port) {
+            g_host = host;
+            g_port = port;
             // Closes or aborts the previous channel before building the new one.
             Dispose();
-            com               = new ServiceWrapper<ServiceReference.IKNmUconcWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.IKNmUconcWCF>(host, port).Channel;
         }
         
         private void OnChannelFaulted(object sender, EventArgs e)
