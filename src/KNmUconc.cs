@@ -29,7 +29,7 @@ namespace KNmUconcBD
         /// </summary>
         private object g_data_in;
         private object g_data_out;
-        private string g_Txterror;
+        private string g_txtError;
         /// <summary>
         /// Kept with g_port so InicializaServer can rebuild the channel with the values the
         /// caller first supplied.
@@ -54,10 +54,10 @@ namespace KNmUconcBD
             // Must run before the login: the old channel may be faulted, and the login has to go
             // through the new one.
             Set_Appserver(g_host, g_port);
-            int res = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
+            int res = ProgramLogin(g_data_in, out g_data_out, out g_txtError);
             if (res == 1)
             {
-                throw new System.Runtime.InteropServices.COMException(g_Txterror);
+                throw new COMException(g_txtError);
             }
         }
 
@@ -80,10 +80,10 @@ namespace KNmUconcBD
             if (com != null)
             {
                 // Close on a faulted channel throws, so a faulted channel must be aborted instead.
-                if (((IClientChannel)(com)).State == CommunicationState.Faulted)
-                    ((IClientChannel)(com)).Abort();
+                if (((IClientChannel)com).State == CommunicationState.Faulted)
+                    ((IClientChannel)com).Abort();
                 else
-                    ((ICommunicationObject)(com as IClientChannel)).Close();
+                    ((IClientChannel)com).Close();
             }
         }
         #endregion
