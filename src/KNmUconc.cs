@@ -377,9 +377,8 @@ namespace KNmUconcBD
                 g_data_in = p_data_in;
                 // The input must be an object[]; anything else throws InvalidCastException, which
                 // is reported through the final handler.
-                object[] data_in = (object[])p_data_in;
                 object[] data_out;
-                int value = com.ProgramLogin(data_in, out data_out, out p_txtError);
+                int value = com.ProgramLogin((object[])p_data_in, out data_out, out p_txtError);
                 p_data_out = data_out;
                 return value;
             }
@@ -491,9 +490,8 @@ namespace KNmUconcBD
         {
             try
             {
-                object[] ArrPrograma = (object[])pArrPrograma;
                 object[] data_out;
-                com.BuscarPathProgramaArreglo(ArrPrograma, pStParams, pStTipUsua, pStCodUsua, out data_out);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out data_out);
                 pDataOUT = data_out;
             }
             catch (FaultException e)
@@ -513,9 +511,7 @@ namespace KNmUconcBD
         {
             try
             {
-                object[] ArrPDataIN = (object[])pDataIN;
-                int value = com.GenerarRMT(ArrPDataIN);
-                return value;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -534,8 +530,7 @@ namespace KNmUconcBD
         {
             try
             {
-                object[] ArrPDataIN = (object[])pDataIN;
-                com.AsignaEmpresa(ArrPDataIN);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -551,16 +546,14 @@ namespace KNmUconcBD
             }
         }
         /// <summary>
-        /// Same one-time reconnect and retry as AS_ApplyUpdates. The input is cast again inside
-        /// each handler because locals from the try block are not in scope there.
+        /// Same one-time reconnect and retry as AS_ApplyUpdates.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
             try
             {
-                object[] ArrPDataIN = (object[])pDataIN;
                 object[] data_out;
-                int value = com.EjecutarSQL(ArrPDataIN, out data_out, out pStError);
+                int value = com.EjecutarSQL((object[])pDataIN, out data_out, out pStError);
                 pDataOUT = data_out;
                 return value;
             }
@@ -573,9 +566,8 @@ namespace KNmUconcBD
                 //Inicializamos el server
                 InicializaServer();
                 //Intentamos de nuevo
-                object[] ArrPDataIN = (object[])pDataIN;
                 object[] data_out;
-                int value = com.EjecutarSQL(ArrPDataIN, out data_out, out pStError);
+                int value = com.EjecutarSQL((object[])pDataIN, out data_out, out pStError);
                 pDataOUT = data_out;
                 return value;
             }
@@ -584,9 +576,8 @@ namespace KNmUconcBD
                 //Inicializamos el server
                 InicializaServer();
                 //Intentamos de nuevo
-                object[] ArrPDataIN = (object[])pDataIN;
                 object[] data_out;
-                int value = com.EjecutarSQL(ArrPDataIN, out data_out, out pStError);
+                int value = com.EjecutarSQL((object[])pDataIN, out data_out, out pStError);
                 pDataOUT = data_out;
                 return value;
             }
