@@ -1,4 +1,3 @@
-using KactusDiscovery;
 using System;
 using System.Runtime.InteropServices;
 

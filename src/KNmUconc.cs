@@ -167,9 +167,7 @@ namespace KNmUconcBD
                 Params = "";
             }
             object[] paramsGetRecords;
-            // The DBNull test never matters here: DBNull was already replaced above and is not an
-            // object[].
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
             {
                 paramsGetRecords = (object[])Params;
             }
